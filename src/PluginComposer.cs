@@ -30,11 +30,16 @@ namespace PluginManager
         [ImportMany(AllowRecomposition = true)]
         private IEnumerable<Lazy<T, IMetadata>> AvailiblePlugins { get; set; }
 
+        private CompositionContainer _container;
+
         private void DoCompose()
         {
-            // A new container is built on every call, so each request re-reads the folder catalog.
-            var container = new CompositionContainer(new AggregateCatalog { Catalogs = { _dirCatalog } });
-            container.ComposeParts(this);
+            // One container is built on the first call and kept, so later requests reuse its parts.
+            if (_container == null)
+            {
+                _container = new CompositionContainer(new AggregateCatalog { Catalogs = { _dirCatalog } });
+                _container.ComposeParts(this);
+            }
         }
 
         public ICollection<T> AddPluginToComposer(string pluginName)

@@ -58,10 +58,12 @@ namespace PluginManager.Tests
             var dir = NewPluginFolder();
             var loader = new PluginLoader();
 
-            loader.LoadAllOfType<IGreeter>(dir);
-            loader.LoadAllOfType<IGreeter>(dir);
+            var first = loader.LoadAllOfType<IGreeter>(dir);
+            var second = loader.LoadAllOfType<IGreeter>(dir);
 
             Assert.Single(appender.GetEvents(), e => e.RenderedMessage == $"Plugin(s) directory: {dir}");
+            // The composer reuses its one container, so a repeated load creates no new parts.
+            Assert.Equal(first, second);
         }
 
         [Theory]
